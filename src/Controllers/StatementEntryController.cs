@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using DALTETEC.MoneyTracker.DAL;
 using DALTETEC.MoneyTracker.DAL.DTO;
@@ -18,10 +19,12 @@ namespace DALTETEC.MoneyTracker.Controllers
     public class StatementEntryController : ControllerBase
     {
         private readonly MoneyTrackerContext _context;
+        private readonly IConfiguration _configuration;
 
-        public StatementEntryController(MoneyTrackerContext context)
+        public StatementEntryController(MoneyTrackerContext context, IConfiguration configuration)
         {
             _context = context;
+            _configuration = configuration;
         }
 
         [HttpGet]
@@ -54,7 +57,7 @@ namespace DALTETEC.MoneyTracker.Controllers
                     /**********************************************************************/
                     exceptionComments = "API_Call";
                     APICallHelper aPICallHelper = new APICallHelper();
-                    string uri = String.Format("https://api.bank.example/transactions/v3/statemententries/{0}", inInput.ToString());
+                    string uri = String.Format("{0}/transactions/v3/statemententries/{1}", _configuration["BankApiUrl"], inInput.ToString());
                     string statementResponse = aPICallHelper.DoHttpGetOnURI(uri, TokenRetriever.GetLongLivedQAToken(), false);
                     StatementEntryResponse statementDeserializedResponse = JsonConvert.DeserializeObject<StatementEntryResponse>(statementResponse);
 

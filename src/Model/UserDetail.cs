@@ -1,0 +1,7 @@
+namespace DALTETEC.MoneyTracker.Model
+{
+    public class UserDetail
+    {
+        public long UserDetailId { get; set; }
+    }
+}
