@@ -29,9 +29,10 @@ namespace BankApi
                     return Answer(null, "FAILED", "The day period must be 1 or more");
                 }
 
-                DateTime from = DateTime.Today.AddDays(1 - days);
+                DateTime today = DateTime.Today;
+                DateTime from = today.AddDays(1 - days);
                 JsonNode[] entries = JsonNode.Parse(File.ReadAllText(ledger)).AsArray()
-                    .Where(e => e["PostedDate"].GetValue<DateTime>().Date >= from && e["PostedDate"].GetValue<DateTime>().Date <= DateTime.Today)
+                    .Where(e => e["PostedDate"].GetValue<DateTime>().Date is DateTime posted && posted >= from && posted <= today)
                     .Select(e => e.DeepClone())
                     .ToArray();
                 return Answer(new JsonArray(entries), "SUCCESS", null);
