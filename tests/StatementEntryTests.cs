@@ -76,12 +76,18 @@ namespace DALTETEC.MoneyTracker.Tests
         }
 
         [Fact]
-        public async Task GetNewStatements_SavesNothingWhenTheBankDoesNotSucceed()
+        public async Task GetNewStatements_AnswersAnErrorAndSavesNothingWhenTheBankDoesNotSucceed()
         {
             _bankAnswer = BankAnswer("FAILED", TwoEntries);
             int before = JArray.Parse(await _client.GetStringAsync("MoneyTracker/v1/StatementEntry")).Count;
 
-            Assert.Equal("[]", await _client.GetStringAsync("MoneyTracker/v1/StatementEntry/statemententries/2"));
+            HttpResponseMessage failed = await _client.GetAsync("MoneyTracker/v1/StatementEntry/statemententries/2");
+            Assert.Equal(HttpStatusCode.InternalServerError, failed.StatusCode);
+            Assert.Contains("FAILED", await failed.Content.ReadAsStringAsync());
+
+            _bankAnswer = "{\"Data\":" + TwoEntries + "}";
+            HttpResponseMessage noMetadata = await _client.GetAsync("MoneyTracker/v1/StatementEntry/statemententries/2");
+            Assert.Equal(HttpStatusCode.InternalServerError, noMetadata.StatusCode);
 
             Assert.NotNull(_bankRequest);
             Assert.Equal(before, JArray.Parse(await _client.GetStringAsync("MoneyTracker/v1/StatementEntry")).Count);

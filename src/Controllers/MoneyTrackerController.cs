@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using DALTETEC.MoneyTracker.DAL;
 using DALTETEC.MoneyTracker.Helpers.API;
@@ -24,7 +25,7 @@ namespace DALTETEC.MoneyTracker.Controllers
         }
 
         [HttpGet("{inTestStuff}")]
-        public List<Category> TestStuff(string inTestStuff)
+        public ActionResult<List<Category>> TestStuff(string inTestStuff)
         {
             List<Category> categoryList = new List<Category>();
             try
@@ -43,8 +44,10 @@ namespace DALTETEC.MoneyTracker.Controllers
 
                 categoryList = _context.Categories.ToList();
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                return StatusCode(StatusCodes.Status500InternalServerError, ex.Message);
+            }
 
             return categoryList;
         }

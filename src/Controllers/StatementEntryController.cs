@@ -41,7 +41,7 @@ namespace DALTETEC.MoneyTracker.Controllers
         }
 
         [HttpGet("{inRequestType}/{inInput}")]
-        public List<StatementEntry> GetNewStatements(string inRequestType, long inInput)
+        public ActionResult<List<StatementEntry>> GetNewStatements(string inRequestType, long inInput)
         {
             List<StatementEntry> statements = new List<StatementEntry>();
             string exceptionComments = "";
@@ -91,6 +91,11 @@ namespace DALTETEC.MoneyTracker.Controllers
             catch (Exception ex)
             {
                 exceptionComments += String.Format("GetNewStatements_ERROR::{0}", ex.Message);
+            }
+
+            if (exceptionComments.Contains("ERROR"))
+            {
+                return StatusCode(StatusCodes.Status500InternalServerError, exceptionComments);
             }
 
             return statements;
