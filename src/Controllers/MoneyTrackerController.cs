@@ -30,7 +30,7 @@ namespace DALTETEC.MoneyTracker.Controllers
             List<Category> categoryList = new List<Category>();
             try
             {
-                Category category = category = _context.Categories.Where(c => c.CategoryId == 1).FirstOrDefault();
+                Category category = _context.Categories.Where(c => c.CategoryId == 1).FirstOrDefault();
 
                 Category storageCategory = new Category
                 {
