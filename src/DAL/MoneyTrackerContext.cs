@@ -37,9 +37,9 @@ namespace DALTETEC.MoneyTracker.DAL
             modelBuilder.Entity<UserDetail>().Property(e => e.UserDetailId).ValueGeneratedOnAdd();
             modelBuilder.Entity<StatementEntry>().Property(e => e.StatementEntryId).ValueGeneratedOnAdd();
 
-            //Execl_Retrieval
-            List<UserDetail> userDetaiList = DALHelper.ReadExcel_Entity<UserDetail>("UserDetail.xlsx");
-            foreach (var item in userDetaiList)
+            //Excel_Retrieval
+            List<UserDetail> userDetailList = DALHelper.ReadExcel_Entity<UserDetail>("UserDetail.xlsx");
+            foreach (var item in userDetailList)
             {
                 modelBuilder.Entity<UserDetail>().HasData(item);
             }
