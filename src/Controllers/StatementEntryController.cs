@@ -34,7 +34,7 @@ namespace DALTETEC.MoneyTracker.Controllers
         }
 
         [HttpGet("{inStatementEntryId}")]
-        public async Task<ActionResult<StatementEntry>> GetUser(long inStatementEntryId)
+        public async Task<ActionResult<StatementEntry>> GetStatementEntry(long inStatementEntryId)
         {
             var statementEntry = await _context.StatementEntries.Where(u => u.StatementEntryId == inStatementEntryId).FirstOrDefaultAsync();
             return statementEntry;
